@@ -229,6 +229,10 @@ namespace PropScriptBitInspector
             this.textBoxZCRI.Text = "";
             this.textBoxINSTR.Text = "";
             this.textBoxLineNumber.Text = "";
+            this.textBoxDESTHex.Text = "";
+            this.textBoxDESTAddr.Text = "";
+            this.textBoxSRCHex.Text = "";
+            this.textBoxSRCAddr.Text = "";
         }
 
         public void SetDisplay(int lineNumber, byte byte0, byte byte1, byte byte2, byte byte3)
