@@ -198,6 +198,7 @@ namespace PropScriptBitInspector
             {
                 return "";
             }
+            Array.Clear(this.labelArray, 0, this.labelArray.Length);
             for (int offset = 0; (offset + 3) < this.binaryFileInMemory.Length; offset += 4)
             {
                 string line = BinaryDataConverter.GetBinaryFileDisplayLine(this.InterpretEverythingAsPASM, this.RemoveLittleEndian, this.binaryFileInMemory[offset], this.binaryFileInMemory[offset + 1], this.binaryFileInMemory[offset + 2], this.binaryFileInMemory[offset + 3], this.WantProgramCounter, offset, this.wantBinaryValues, this.WantPasmCodes, this.GetInitialProgramCounterAsInt(), this.GetVariableBaseAsInt(), this.GetStackBaseAsInt(), this.GetInitialStackCounterAsInt());
