@@ -237,27 +237,27 @@ namespace PropScriptBitInspector
 
         public void SetDisplay(int lineNumber, byte byte0, byte byte1, byte byte2, byte byte3)
         {
-            string str = "";
-            string str2 = "";
-            string str3 = "";
-            string str4 = "";
-            string str5 = "";
-            string str6 = "";
-            BinaryDataConverter.GetSplitOutPASMComponents(byte0, byte1, byte2, byte3, ref str6, ref str, ref str2, ref str3, ref str4, ref str5);
-            this.textBoxCode.Text = str6;
-            this.textBoxCON.Text = str3;
-            this.textBoxDEST.Text = str4;
-            this.textBoxSRC.Text = str5;
-            this.textBoxZCRI.Text = str2;
-            this.textBoxINSTR.Text = str;
+            string instr = "";
+            string zcri = "";
+            string con = "";
+            string dest = "";
+            string src = "";
+            string code = "";
+            BinaryDataConverter.GetSplitOutPASMComponents(byte0, byte1, byte2, byte3, ref code, ref instr, ref zcri, ref con, ref dest, ref src);
+            this.textBoxCode.Text = code;
+            this.textBoxCON.Text = con;
+            this.textBoxDEST.Text = dest;
+            this.textBoxSRC.Text = src;
+            this.textBoxZCRI.Text = zcri;
+            this.textBoxINSTR.Text = instr;
             string hexString = Convert.ToString(lineNumber, 0x10);
             hexString = BinaryDataConverter.PadWithLeadingZeros(hexString.ToUpper(), 4);
             this.textBoxLineNumber.Text = hexString;
             try
             {
-                int fromBase = Convert.ToInt32(this.textBoxDEST.Text, 2);
-                this.textBoxDESTHex.Text = Convert.ToString(fromBase, 0x10);
-                this.textBoxDESTAddr.Text = Convert.ToString(BinaryDataConverter.ConvertIntegerInPASMAddressFormatToAbsoluteAddress(fromBase), 0x10).ToUpper();
+                int destValue = Convert.ToInt32(this.textBoxDEST.Text, 2);
+                this.textBoxDESTHex.Text = Convert.ToString(destValue, 0x10);
+                this.textBoxDESTAddr.Text = Convert.ToString(BinaryDataConverter.ConvertIntegerInPASMAddressFormatToAbsoluteAddress(destValue), 0x10).ToUpper();
             }
             catch
             {
@@ -266,9 +266,9 @@ namespace PropScriptBitInspector
             }
             try
             {
-                int num3 = Convert.ToInt32(this.textBoxSRC.Text, 2);
-                this.textBoxSRCHex.Text = Convert.ToString(num3, 0x10);
-                this.textBoxSRCAddr.Text = Convert.ToString(BinaryDataConverter.ConvertIntegerInPASMAddressFormatToAbsoluteAddress(num3), 0x10).ToUpper();
+                int srcValue = Convert.ToInt32(this.textBoxSRC.Text, 2);
+                this.textBoxSRCHex.Text = Convert.ToString(srcValue, 0x10);
+                this.textBoxSRCAddr.Text = Convert.ToString(BinaryDataConverter.ConvertIntegerInPASMAddressFormatToAbsoluteAddress(srcValue), 0x10).ToUpper();
             }
             catch
             {
