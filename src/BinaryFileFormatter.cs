@@ -396,7 +396,7 @@ namespace PropScriptBitInspector
                 return "";
             }
             int value = BinaryDataConverter.ConvertTwoLittleEndianBytesToInteger(this.binaryFileInMemory[6], this.binaryFileInMemory[7]);
-            string hexString = Convert.ToString(value, 0x10);
+            string hexString = Convert.ToString(value, 16);
             return BinaryDataConverter.PadWithLeadingZeros(hexString, 4).ToUpper();
         }
 
@@ -424,7 +424,7 @@ namespace PropScriptBitInspector
                 return "";
             }
             int value = BinaryDataConverter.ConvertTwoLittleEndianBytesToInteger(this.binaryFileInMemory[8], this.binaryFileInMemory[9]);
-            string hexString = Convert.ToString(value, 0x10);
+            string hexString = Convert.ToString(value, 16);
             return BinaryDataConverter.PadWithLeadingZeros(hexString, 4).ToUpper();
         }
 
@@ -452,7 +452,7 @@ namespace PropScriptBitInspector
                 return "";
             }
             int value = BinaryDataConverter.ConvertTwoLittleEndianBytesToInteger(this.binaryFileInMemory[10], this.binaryFileInMemory[11]);
-            string hexString = Convert.ToString(value, 0x10);
+            string hexString = Convert.ToString(value, 16);
             return BinaryDataConverter.PadWithLeadingZeros(hexString, 4).ToUpper();
         }
 
@@ -480,7 +480,7 @@ namespace PropScriptBitInspector
                 return "";
             }
             int value = BinaryDataConverter.ConvertTwoLittleEndianBytesToInteger(this.binaryFileInMemory[12], this.binaryFileInMemory[13]);
-            string hexString = Convert.ToString(value, 0x10);
+            string hexString = Convert.ToString(value, 16);
             return BinaryDataConverter.PadWithLeadingZeros(hexString, 4).ToUpper();
         }
 
@@ -508,7 +508,7 @@ namespace PropScriptBitInspector
                 return "";
             }
             int value = BinaryDataConverter.ConvertTwoLittleEndianBytesToInteger(this.binaryFileInMemory[14], this.binaryFileInMemory[15]);
-            string hexString = Convert.ToString(value, 0x10);
+            string hexString = Convert.ToString(value, 16);
             return BinaryDataConverter.PadWithLeadingZeros(hexString, 4).ToUpper();
         }
 
@@ -536,7 +536,7 @@ namespace PropScriptBitInspector
                 return "";
             }
             int value = BinaryDataConverter.ConvertOneLittleEndianByteToInteger(this.binaryFileInMemory[4]);
-            string hexString = Convert.ToString(value, 0x10);
+            string hexString = Convert.ToString(value, 16);
             return BinaryDataConverter.PadWithLeadingZeros(hexString, 2).ToUpper();
         }
 
@@ -551,7 +551,7 @@ namespace PropScriptBitInspector
                 return "";
             }
             int value = BinaryDataConverter.ConvertOneLittleEndianByteToInteger(this.binaryFileInMemory[5]);
-            string hexString = Convert.ToString(value, 0x10);
+            string hexString = Convert.ToString(value, 16);
             return BinaryDataConverter.PadWithLeadingZeros(hexString, 2).ToUpper();
         }
 

@@ -250,14 +250,14 @@ namespace PropScriptBitInspector
             this.textBoxSRC.Text = src;
             this.textBoxZCRI.Text = zcri;
             this.textBoxINSTR.Text = instr;
-            string hexString = Convert.ToString(lineNumber, 0x10);
+            string hexString = Convert.ToString(lineNumber, 16);
             hexString = BinaryDataConverter.PadWithLeadingZeros(hexString.ToUpper(), 4);
             this.textBoxLineNumber.Text = hexString;
             try
             {
                 int destValue = Convert.ToInt32(this.textBoxDEST.Text, 2);
-                this.textBoxDESTHex.Text = Convert.ToString(destValue, 0x10);
-                this.textBoxDESTAddr.Text = Convert.ToString(BinaryDataConverter.ConvertIntegerInPASMAddressFormatToAbsoluteAddress(destValue), 0x10).ToUpper();
+                this.textBoxDESTHex.Text = Convert.ToString(destValue, 16);
+                this.textBoxDESTAddr.Text = Convert.ToString(BinaryDataConverter.ConvertIntegerInPASMAddressFormatToAbsoluteAddress(destValue), 16).ToUpper();
             }
             catch
             {
@@ -267,8 +267,8 @@ namespace PropScriptBitInspector
             try
             {
                 int srcValue = Convert.ToInt32(this.textBoxSRC.Text, 2);
-                this.textBoxSRCHex.Text = Convert.ToString(srcValue, 0x10);
-                this.textBoxSRCAddr.Text = Convert.ToString(BinaryDataConverter.ConvertIntegerInPASMAddressFormatToAbsoluteAddress(srcValue), 0x10).ToUpper();
+                this.textBoxSRCHex.Text = Convert.ToString(srcValue, 16);
+                this.textBoxSRCAddr.Text = Convert.ToString(BinaryDataConverter.ConvertIntegerInPASMAddressFormatToAbsoluteAddress(srcValue), 16).ToUpper();
             }
             catch
             {
