@@ -15,13 +15,13 @@ namespace PropScriptBitInspector
         public const bool DEFAULT_DISPLAY_LABEL_HEX_AS_ABSOLUTE = true;
         public const bool DEFAULT_INTERPRET_EVERYTHING_AS_PASM = false;
 
-        private bool wantProgramCounter = true;
-        private bool wantBinaryValues;
-        private bool wantPasmCodes = true;
-        private bool removeLittleEndian;
-        private bool displayLabelsAsText = true;
-        private bool displayLabelHexAsAbsolute = true;
-        private bool interpretEverythingAsPASM;
+        private bool wantProgramCounter = DEFAULT_WANT_PROGRAM_COUNTER;
+        private bool wantBinaryValues = DEFAULT_WANT_BINARY_VALUES;
+        private bool wantPasmCodes = DEFAULT_WANT_PASM_CODES;
+        private bool removeLittleEndian = DEFAULT_REMOVE_LITTLE_ENDIAN;
+        private bool displayLabelsAsText = DEFAULT_DISPLAY_LABELS_AS_TEXT;
+        private bool displayLabelHexAsAbsolute = DEFAULT_DISPLAY_LABEL_HEX_AS_ABSOLUTE;
+        private bool interpretEverythingAsPASM = DEFAULT_INTERPRET_EVERYTHING_AS_PASM;
         private string binaryFileName;
         private byte[] binaryFileInMemory;
         private string[] labelArray = new string[0x202];
